@@ -122,8 +122,8 @@ namespace Ixdalin.Ace.BugReporter.Helper
       {
         var fileName = Path.GetFullPath (Path.Combine (destinationPath, part.Uri.OriginalString.TrimStart (new char[] {'/'})));
 
-        // Takes everything before the last backslash as the folder to create for the part.
-        var filePath = fileName.Remove (fileName.LastIndexOf ('\\'));
+        // The folder to create for the part, whichever separator the full path holds.
+        var filePath = Path.GetDirectoryName (fileName);
 
         if (!Directory.Exists (filePath))
         {
