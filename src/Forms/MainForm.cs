@@ -59,10 +59,11 @@ namespace Ixdalin.Ace.BugReporter.Forms
       AddRow ("Description", descriptionBox);
       AddRow ("Reporter", reporterBox);
       AddRow ("Client", clientBox);
-      AddRow ("Date, time", Flow (FlowDirection.LeftToRight, dateButton, timeButton));
+      AddRow ("Date, time", Flow (dateButton, timeButton));
       AddRow ("Zip password", passwordBox);
       AddRow ("Sources", sourceList);
-      AddRow (Flow (FlowDirection.TopDown, NewButton ("Attach...", AddAttachments), NewButton ("Remove", RemoveAttachment)), attachmentList);
+      AddRow ("Attachments", attachmentList);
+      AddRow (string.Empty, Flow (NewButton ("Attach...", AddAttachments), NewButton ("Remove", RemoveAttachment)));
       AddRow (NewButton ("Report file...", ChooseOutput), outputBox);
       AddRow ("Info", infoBox);
       AddRow (string.Empty, createButton);
@@ -301,9 +302,9 @@ namespace Ixdalin.Ace.BugReporter.Forms
       return button;
     }
 
-    private static FlowLayoutPanel Flow (FlowDirection direction, params Control[] controls)
+    private static FlowLayoutPanel Flow (params Control[] controls)
     {
-      var panel = new FlowLayoutPanel {FlowDirection = direction, AutoSize = true};
+      var panel = new FlowLayoutPanel {AutoSize = true};
       panel.Controls.AddRange (controls);
       return panel;
     }

@@ -64,13 +64,15 @@ namespace Ixdalin.Ace.BugReporter.Helper
       var tempFolder = Path.Combine (Path.GetTempPath (), Path.GetRandomFileName ());
       var progress = uiServices.CreateDisplayProgressUI ();
       Exception error = null;
+      var cancelled = false;
       try
       {
         progress.StartProgressBar ();
         CollectSources (tempFolder, progress);
         WriteDescription (tempFolder);
         attachments.CopyAttachments (Path.Combine (tempFolder, "Attachments"), configuration, progress);
-        if (!progress.Cancel)
+        cancelled = progress.Cancel;
+        if (!cancelled)
         {
           progress.StartAutoProgressBar ("Writing the report", zipFileName, 100);
           WriteZip (tempFolder, zipFileName);
@@ -93,7 +95,7 @@ namespace Ixdalin.Ace.BugReporter.Helper
       {
         uiServices.ShowInformationEx (AppConstants.DisplayName, error);
       }
-      else if (progress.Cancel)
+      else if (cancelled)
       {
         configuration.AddInfo ("Cancelled: no report was written.");
       }
