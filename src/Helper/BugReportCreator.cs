@@ -82,13 +82,11 @@ namespace Ixdalin.Ace.BugReporter.Helper
       {
         error = ex;
       }
-      finally
+
+      progress.FinishProgressBar ();
+      if (Directory.Exists (tempFolder))
       {
-        progress.FinishProgressBar ();
-        if (Directory.Exists (tempFolder))
-        {
-          Directory.Delete (tempFolder, true);
-        }
+        Directory.Delete (tempFolder, true);
       }
 
       if (error != null)
