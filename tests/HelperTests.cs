@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.IO.Packaging;
 using Ixdalin.Ace.BugReporter.Configurations;
 using Ixdalin.Ace.BugReporter.Helper;
 using Microsoft.Win32;
@@ -51,10 +52,18 @@ namespace Ixdalin.Ace.BugReporter.Tests
       var target = NewFolder ();
 
       ZipArchive.CreateZip (zip, folder, null);
+      // A part named as Windows' packaging escapes "c ä.txt".
+      using (var package = Package.Open (zip))
+      using (var stream = package.CreatePart (new Uri ("/c%20%C3%A4.txt", UriKind.Relative), "").GetStream ())
+      {
+        stream.WriteByte ((byte) 'c');
+      }
+
       ZipArchive.Extract (zip, target);
 
       Assert.Equal ("a", File.ReadAllText (Path.Combine (target, "a.txt")));
       Assert.Equal ("b", File.ReadAllText (Path.Combine (target, "sub", "b.txt")));
+      Assert.Equal ("c", File.ReadAllText (Path.Combine (target, "c ä.txt")));
     }
 
     [Fact]

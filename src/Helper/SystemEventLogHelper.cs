@@ -42,63 +42,65 @@ namespace Ixdalin.Ace.BugReporter.Helper
       string strFileName = string.Format("{0}_SysEventLog_{1}.txt", eventCategory, eventType);
 
       // "." names the local machine.
-      EventLog eventLog = new EventLog(eventCategory, ".");
-
-      EventLogEntryCollection eventLogEntries = eventLog.Entries;
-
-      int nLogEntryCount = eventLogEntries.Count;
-
-      // An empty log writes no file and reports false, the same result as an empty target
-      // directory.
-      if (nLogEntryCount == 0)
-        return false;
-
-      // AppendText adds to an existing file, so running twice for one target gives two blocks in
-      // that file.
-      StreamWriter streamWriter = File.AppendText(Path.Combine(targetDirectory, strFileName));
-      streamWriter.WriteLine("");
-      streamWriter.WriteLine("System event log entries of type {0}", eventType);
-
-      streamWriter.WriteLine("");
-
-      String strHeader = string.Format("{0,-10} {1,-15} {2,-15} {3,-25} {4,-15} {5,-15} {6,-15}",
-        "Type",
-        "Date",
-        "Time",
-        "Source",
-        "Category",
-        "User",
-        "Computer");
-
-      streamWriter.WriteLine(strHeader);
-      streamWriter.WriteLine("--------------------------------------------------------------------------------------------------------------------");
-
-      // Walks from the last index down, so the newest entries are written first.
-      for (int nIndex = (nLogEntryCount - 1); nIndex >= 0; nIndex--)
+      using (EventLog eventLog = new EventLog(eventCategory, "."))
       {
-        EventLogEntry eventLogEntry = eventLogEntries[nIndex];
+        EventLogEntryCollection eventLogEntries = eventLog.Entries;
 
-        // Matches on the enum name, which is case-sensitive, so eventType must be spelled like
-        // "Error" or "Warning".
-        if (eventLogEntry.EntryType.ToString().Equals(eventType))
+        int nLogEntryCount = eventLogEntries.Count;
+
+        // An empty log writes no file and reports false, the same result as an empty target
+        // directory.
+        if (nLogEntryCount == 0)
+          return false;
+
+        // AppendText adds to an existing file, so running twice for one target gives two blocks in
+        // that file.
+        using (StreamWriter streamWriter = File.AppendText(Path.Combine(targetDirectory, strFileName)))
         {
-          String strEntry = String.Format("{0,-10} {1,-15} {2,-15} {3,-25} {4,-15} {5,-15} {6,-15}",
-            eventLogEntry.EntryType.ToString(),
-            eventLogEntry.TimeGenerated.ToString("dd.MM.yyyy"),
-            eventLogEntry.TimeGenerated.ToString("HH-mm-ss"),
-            eventLogEntry.Source,
-            eventLogEntry.Category,
-            eventLogEntry.UserName,
-            eventLogEntry.MachineName);
+          streamWriter.WriteLine("");
+          streamWriter.WriteLine("System event log entries of type {0}", eventType);
 
-          streamWriter.WriteLine(strEntry);
-          // The message goes on its own line after "->", followed by a blank line to separate
-          // entries.
-          strEntry = "->" + eventLogEntry.Message + Environment.NewLine;
-          streamWriter.WriteLine(strEntry);
+          streamWriter.WriteLine("");
+
+          String strHeader = string.Format("{0,-10} {1,-15} {2,-15} {3,-25} {4,-15} {5,-15} {6,-15}",
+            "Type",
+            "Date",
+            "Time",
+            "Source",
+            "Category",
+            "User",
+            "Computer");
+
+          streamWriter.WriteLine(strHeader);
+          streamWriter.WriteLine("--------------------------------------------------------------------------------------------------------------------");
+
+          // Walks from the last index down, so the newest entries are written first.
+          for (int nIndex = (nLogEntryCount - 1); nIndex >= 0; nIndex--)
+          {
+            EventLogEntry eventLogEntry = eventLogEntries[nIndex];
+
+            // Matches on the enum name, which is case-sensitive, so eventType must be spelled like
+            // "Error" or "Warning".
+            if (eventLogEntry.EntryType.ToString().Equals(eventType))
+            {
+              String strEntry = String.Format("{0,-10} {1,-15} {2,-15} {3,-25} {4,-15} {5,-15} {6,-15}",
+                eventLogEntry.EntryType.ToString(),
+                eventLogEntry.TimeGenerated.ToString("dd.MM.yyyy"),
+                eventLogEntry.TimeGenerated.ToString("HH-mm-ss"),
+                eventLogEntry.Source,
+                eventLogEntry.Category,
+                eventLogEntry.UserName,
+                eventLogEntry.MachineName);
+
+              streamWriter.WriteLine(strEntry);
+              // The message goes on its own line after "->", followed by a blank line to separate
+              // entries.
+              strEntry = "->" + eventLogEntry.Message + Environment.NewLine;
+              streamWriter.WriteLine(strEntry);
+            }
+          }
         }
       }
-      streamWriter.Close();
 
       return true;
     }
