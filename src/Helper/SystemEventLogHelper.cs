@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using Ixdalin.Ace.BugReporter.Other;
 
 // System Event Log Helper class
 
@@ -75,7 +76,7 @@ namespace Ixdalin.Ace.BugReporter.Helper
           streamWriter.WriteLine("--------------------------------------------------------------------------------------------------------------------");
 
           // Walks from the last index down, so the newest entries are written first.
-          for (int nIndex = (nLogEntryCount - 1); nIndex >= 0; nIndex--)
+          for (int nIndex = nLogEntryCount - 1; nIndex >= 0; nIndex--)
           {
             EventLogEntry eventLogEntry = eventLogEntries[nIndex];
 
@@ -85,8 +86,8 @@ namespace Ixdalin.Ace.BugReporter.Helper
             {
               String strEntry = String.Format("{0,-10} {1,-15} {2,-15} {3,-25} {4,-15} {5,-15} {6,-15}",
                 eventLogEntry.EntryType.ToString(),
-                eventLogEntry.TimeGenerated.ToString("dd.MM.yyyy"),
-                eventLogEntry.TimeGenerated.ToString("HH-mm-ss"),
+                eventLogEntry.TimeGenerated.ToString(AppConstants.DateFormat),
+                eventLogEntry.TimeGenerated.ToString(AppConstants.TimeFormat),
                 eventLogEntry.Source,
                 eventLogEntry.Category,
                 eventLogEntry.UserName,
