@@ -120,7 +120,7 @@ namespace Ixdalin.Ace.BugReporter.Helper
     {
       foreach (PackagePart part in package.GetParts ())
       {
-        var fileName = Path.GetFullPath (Path.Combine (destinationPath, Uri.UnescapeDataString (part.Uri.OriginalString).TrimStart (new char[] {'/'})));
+        var fileName = Path.GetFullPath (Path.Combine (destinationPath, Uri.UnescapeDataString (part.Uri.OriginalString).TrimStart ('/')));
 
         // The folder to create for the part, whichever separator the full path holds.
         var filePath = Path.GetDirectoryName (fileName);
