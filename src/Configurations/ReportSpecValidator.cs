@@ -62,11 +62,6 @@ namespace Ixdalin.Ace.BugReporter.Configurations
       }
     }
 
-
-    #endregion
-
-    #region Methods: Public
-
     /// <summary>
     /// Only General and LogFiles are collected; None, Database and any other value are refused.
     /// </summary>
